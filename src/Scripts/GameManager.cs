@@ -99,7 +99,7 @@ public class GameManager : MonoBehaviour {
 			OnEvent(Events.LevelLoaded);
 		} 
 		if(CurrentLevelTestMode == LevelTestModes.FullGuiJumpToLevel) {
-			
+			GUIRoot.Instance.NewLevel(System.Array.FindIndex(SettingsManager.Instance.LevelData, l => l.levelName == _levelName));
 		}
 	}
 

@@ -121,6 +121,7 @@ public class Main : MonoBehaviour
 	
 	private void StartPersistenObjects(){
 	 	StartCoroutine(LoadNewGamesLink());
+		StartCoroutine(LoadStorePaths());
 		
 		settingsManager = SettingsManager.Instance;
 		

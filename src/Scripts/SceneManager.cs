@@ -37,7 +37,7 @@ public class SceneManager : MonoBehaviour
 				Application.LoadLevelAdditive ("Main");
 			break;
 			
-			case GameManager.LevelTestModes.LevelTest:
+			case GameManager.LevelTestModes.StartFullGame:
 				GameManager.LoadedFromLevel = false;
 				Application.LoadLevel ("Main");
 			break;

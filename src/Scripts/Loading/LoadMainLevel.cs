@@ -9,7 +9,7 @@ public class LoadMainLevel : MonoBehaviour
 	
 	void Start(){
 		_settingsManager = SettingsManager.Instance;
-		StartCoroutine(go());
+		StartCoroutine(GetInterstitialNetwork());
 	}
 	
 	IEnumerator GetInterstitialNetwork()

@@ -989,6 +989,7 @@ public class GUIRoot : MonoBehaviour {
 
 	public void BuyItem(string item){
 		Debug.Log ("Buy " + item);
+		GameBillingManager.purchase (item);
 	}
 	public void Advertise(int id){
 		Debug.Log ("Id to advertise "+ id);

@@ -1,0 +1,160 @@
+// Stand-in for Android Native (Stan's Assets) billing and AdMob: only the members the game's scripts call. Nothing is paid or shown.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class GooglePurchaseTemplate {
+	public string SKU;
+}
+
+public class GoogleProductTemplate {
+	public string SKU;
+	public string Title;
+}
+
+public class BillingResult {
+	public bool IsSuccess;
+	public int Response;
+	public string Message;
+	public GooglePurchaseTemplate Purchase;
+
+	public BillingResult (int response, string message, string sku) {
+		IsSuccess = response == 0;
+		Response = response;
+		Message = message;
+		if (sku != null) { Purchase = new GooglePurchaseTemplate(); Purchase.SKU = sku; }
+	}
+}
+
+public class AndroidInventory {
+	public List<GoogleProductTemplate> Products = new List<GoogleProductTemplate>();
+	public List<string> Purchased = new List<string>();
+	public bool IsProductPurchased (string sku) { return Purchased.Contains(sku); }
+}
+
+// Answers at once, UNPAID: a purchase fails (user canceled) unless a test called MarkBought for that SKU.
+public class AndroidInAppPurchaseManager {
+	static AndroidInAppPurchaseManager client;
+	public static AndroidInAppPurchaseManager Client { get { return client ?? (client = new AndroidInAppPurchaseManager()); } }
+
+	public static event Action<BillingResult> ActionBillingSetupFinished, ActionRetrieveProducsFinished, ActionProductPurchased, ActionProductConsumed;
+
+	public List<string> Skus = new List<string>();
+	public AndroidInventory Inventory = new AndroidInventory();
+	public bool IsConnected;
+	readonly List<string> paid = new List<string>();
+
+	public void AddProduct (string sku) { if (!Skus.Contains(sku)) Skus.Add(sku); }
+
+	public void Connect () {
+		IsConnected = true;
+		ActionBillingSetupFinished?.Invoke(new BillingResult(0, "OK", null));
+	}
+
+	public void RetrieveProducDetails () {
+		Inventory.Products.Clear();
+		foreach (string sku in Skus) {
+			GoogleProductTemplate p = new GoogleProductTemplate();
+			p.SKU = sku;
+			p.Title = sku;
+			Inventory.Products.Add(p);
+		}
+		ActionRetrieveProducsFinished?.Invoke(new BillingResult(0, "OK", null));
+	}
+
+	public void Purchase (string sku) {
+		BillingResult r;
+		if (!IsConnected) r = new BillingResult(3, "Not connected", sku);
+		else if (Inventory.IsProductPurchased(sku)) r = new BillingResult(7, "Item already owned", sku);
+		else if (!paid.Contains(sku)) r = new BillingResult(1, "User canceled (unpaid stand-in)", sku);
+		else { Inventory.Purchased.Add(sku); r = new BillingResult(0, "OK", sku); }
+		ActionProductPurchased?.Invoke(r);
+	}
+
+	public void Consume (string sku) {
+		bool owned = Inventory.Purchased.Remove(sku);
+		ActionProductConsumed?.Invoke(owned ? new BillingResult(0, "OK", sku) : new BillingResult(8, "Item not owned", sku));
+	}
+
+	// FOR TESTS ONLY: this account pays for sku from now on; alreadyOwned puts it in the inventory too (bought on an earlier run).
+	public static void MarkBought (string sku, bool alreadyOwned = false) {
+		if (!Client.paid.Contains(sku)) Client.paid.Add(sku);
+		if (alreadyOwned && !Client.Inventory.IsProductPurchased(sku)) Client.Inventory.Purchased.Add(sku);
+	}
+
+	public static void ResetStandIn () {
+		client = null;
+		ActionBillingSetupFinished = ActionRetrieveProducsFinished = ActionProductPurchased = ActionProductConsumed = null;
+	}
+}
+
+public enum GADBannerSize { BANNER, SMART_BANNER }
+
+public class GoogleMobileAdBanner {
+	public TextAnchor anchor;
+	public GADBannerSize size;
+	public bool ShowOnLoad = true;
+	public bool IsVisible { get; private set; }
+
+	public GoogleMobileAdBanner (TextAnchor anchor, GADBannerSize size) { this.anchor = anchor; this.size = size; IsVisible = true; }
+	public void Show () { IsVisible = true; }
+	public void Hide () { IsVisible = false; }
+}
+
+public class AndroidAdMobController {
+	static AndroidAdMobController instance;
+	public static AndroidAdMobController Instance { get { return instance ?? (instance = new AndroidAdMobController()); } }
+
+	public event Action OnInterstitialLoaded, OnInterstitialClosed;
+	public string BannerId, InterstitialId;
+	public bool IsInited, InterstitialLoaded;
+	public int InterstitialsShown;
+	public List<GoogleMobileAdBanner> Banners = new List<GoogleMobileAdBanner>();
+
+	public void Init (string bannerId, string interstitialId) { BannerId = bannerId; InterstitialId = interstitialId; IsInited = true; }
+	public void SetInterstisialsUnitID (string id) { InterstitialId = id; }
+
+	public void LoadInterstitialAd () {
+		InterstitialLoaded = true;
+		OnInterstitialLoaded?.Invoke();
+	}
+
+	// The player closes the ad on the next frame (as the real callback comes later, not inside this call).
+	public void ShowInterstitialAd () {
+		if (!InterstitialLoaded) return;
+		InterstitialLoaded = false;
+		InterstitialsShown++;
+		AdMobStandInRunner.Later(() => OnInterstitialClosed?.Invoke());
+	}
+
+	public GoogleMobileAdBanner CreateAdBanner (TextAnchor anchor, GADBannerSize size) {
+		GoogleMobileAdBanner b = new GoogleMobileAdBanner(anchor, size);
+		Banners.Add(b);
+		return b;
+	}
+
+	public static void ResetStandIn () { instance = null; AdMobStandInRunner.ResetStandIn(); }
+}
+
+// Delivers the ad callbacks on the next frame.
+public class AdMobStandInRunner : MonoBehaviour {
+	static AdMobStandInRunner runner;
+	static readonly List<Action> pending = new List<Action>();
+
+	public static void Later (Action a) {
+		pending.Add(a);
+		if (runner == null) {
+			GameObject go = new GameObject("AdMobStandInRunner");
+			DontDestroyOnLoad(go);
+			runner = go.AddComponent<AdMobStandInRunner>();
+		}
+	}
+
+	void Update () {
+		Action[] now = pending.ToArray();
+		pending.Clear();
+		foreach (Action a in now) a();
+	}
+
+	public static void ResetStandIn () { pending.Clear(); runner = null; }
+}
