@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Analytics : MonoBehaviour
 {
-	public static GoogleUniversalAnalytics gua = GoogleUniversalAnalytics.Instance;
+	public static GoogleUniversalAnalytics gua = new GoogleUniversalAnalytics();
 	private static string _optOutKey = "AnalyticsOptOut";
 
 	private static Analytics _instance;
@@ -18,9 +18,7 @@ public class Analytics : MonoBehaviour
 
 	void Awake(){
 		DontDestroyOnLoad(this.gameObject);
-		if(PlayerPrefs.HasKey(_optOutKey + Main.PrefSuffix)){
-			gua.analyticsDisabled = PlayerPrefs.GetInt(_optOutKey + Main.PrefSuffix) == 1;
-		}
+		gua.analyticsDisabled = PlayerPrefs.HasKey(_optOutKey + Main.PrefSuffix) && PlayerPrefs.GetInt(_optOutKey + Main.PrefSuffix) == 1;
 	}
 
 	public static void setPlayerPref_disableAnalyticsByUserOptOut(bool disabled){

@@ -8,8 +8,6 @@ public class GoogleUniversalAnalytics {
 		public override string ToString () { return category + "/" + action + "/" + label + "/" + value; }
 	}
 
-	static GoogleUniversalAnalytics instance;
-	public static GoogleUniversalAnalytics Instance { get { return instance ?? (instance = new GoogleUniversalAnalytics()); } }
 	// Hits of every client instance, oldest first.
 	public static readonly List<Hit> Hits = new List<Hit>();
 
@@ -25,5 +23,5 @@ public class GoogleUniversalAnalytics {
 		Hits.Add(h);
 	}
 
-	public static void ResetStandIn () { instance = null; Hits.Clear(); }
+	public static void ResetStandIn () { Hits.Clear(); }
 }

@@ -1,0 +1,20 @@
+using UnityEngine;
+using Xunit;
+
+public class StartTests : GameTest
+{
+	[Fact]
+	public void LoadingWaitsThenMainShowsTitleWithFirstRunSaves()
+	{
+		EngineHost.LoadScene("Loading");
+		EngineHost.Run(2.5f);
+		Assert.Equal("Loading", Application.loadedLevelName);
+		RunUntil(() => Gui && Gui.state == "Title", 2);
+		Assert.Equal("Main", Application.loadedLevelName);
+		Assert.Equal(5, ScoreManager.Instance.Coins);
+		Assert.Equal("0x0x0x0x0x0x-1", PlayerPrefs.GetString("Stars").Substring(0, 14));
+		Assert.Equal(1, PlayerPrefs.GetInt("PlayCounter"));
+		Assert.True(Shown("Title/Btn_Play"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+}
