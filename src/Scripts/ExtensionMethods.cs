@@ -18,12 +18,15 @@ public static class ExtensionMethods
 		trans.localScale = scale;
 	}
 
-	// As NGUI's activate/deactivate: true activates the object and every descendant, false deactivates only the object (descendants go inactive in the hierarchy, their own activeSelf kept).
+	// true switches on the object and every descendant; false switches off the object and its children (a screen and its buttons),
+	// leaving deeper parts (labels, stars) as they are: the screens switch their buttons back on one by one and skip those to hide.
 	public static void SetAllActive(this GameObject go, bool active){
 		go.SetActive(active);
-		if(active){
-			foreach(Transform child in go.transform){
+		foreach(Transform child in go.transform){
+			if(active){
 				child.gameObject.SetAllActive(true);
+			}else{
+				child.gameObject.SetActive(false);
 			}
 		}
 	}

@@ -95,11 +95,12 @@ public class GameManager : MonoBehaviour {
 
 	private void LevelCheck()
 	{
+		_currentLevel = System.Array.FindIndex(SettingsManager.Instance.LevelData, l => l.levelName == _levelName);
 		if(CurrentLevelTestMode == LevelTestModes.LevelTestNoGui) {
 			OnEvent(Events.LevelLoaded);
 		} 
 		if(CurrentLevelTestMode == LevelTestModes.FullGuiJumpToLevel) {
-			GUIRoot.Instance.NewLevel(System.Array.FindIndex(SettingsManager.Instance.LevelData, l => l.levelName == _levelName));
+			GUIRoot.Instance.NewLevel(_currentLevel);
 		}
 	}
 

@@ -8,6 +8,8 @@ public static class Scenes
 	// The inspector value of LevelMain in the level scenes: how a level started alone brings Main in.
 	public static GameManager.LevelTestModes LevelTestMode;
 	public static string[] DarkLevels = { "level2" };
+	// Levels without keys, gems and bolts, as a level that is tried alone in a test mode has (their pieces need Main's GameManager at Start).
+	public static string[] PlainLevels = { "level3" };
 
 	public static void Register()
 	{
@@ -180,7 +182,7 @@ public static class Scenes
 		level.currentTestMode = LevelTestMode;
 		level._kugelPrefab = kugel;
 		level._shadowPrefab = shadow;
-		level.keys = level.gems = level.bolts = true;
+		level.keys = level.gems = level.bolts = !PlainLevels.Contains(name);
 		level.flashLight = DarkLevels.Contains(name);
 
 		GameObject physics = Make("Physics", level.gameObject);
@@ -194,6 +196,9 @@ public static class Scenes
 		Make("CheckPoint", physics, typeof(BoxCollider), typeof(MeshRenderer), typeof(LastGoodPosition)).transform.position = new Vector3(4, 0.5f, 4);
 		Make("Ice", physics, typeof(BoxCollider), typeof(IceCollision));
 		Make("Teleport", physics).transform.position = new Vector3(6, 0.5f, 2);
+		if (!level.keys) {
+			return;
+		}
 
 		GameObject keyRoot = Make("keyRoot", physics);
 		Lock lockDoor = Make<Lock>("Lock", keyRoot);

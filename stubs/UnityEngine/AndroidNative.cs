@@ -32,7 +32,7 @@ public class AndroidInventory {
 	public bool IsProductPurchased (string sku) { return Purchased.Contains(sku); }
 }
 
-// Answers at once, UNPAID: a purchase fails (user canceled) unless a test called MarkBought for that SKU.
+// Answers on the next frame, as Google Play does, and UNPAID: a purchase fails (user canceled) unless a test called MarkBought for that SKU.
 public class AndroidInAppPurchaseManager {
 	static AndroidInAppPurchaseManager client;
 	public static AndroidInAppPurchaseManager Client { get { return client ?? (client = new AndroidInAppPurchaseManager()); } }
@@ -48,7 +48,7 @@ public class AndroidInAppPurchaseManager {
 
 	public void Connect () {
 		IsConnected = true;
-		ActionBillingSetupFinished?.Invoke(new BillingResult(0, "OK", null));
+		StandInCallbacks.Later(() => ActionBillingSetupFinished?.Invoke(new BillingResult(0, "OK", null)));
 	}
 
 	public void RetrieveProducDetails () {
@@ -59,7 +59,7 @@ public class AndroidInAppPurchaseManager {
 			p.Title = sku;
 			Inventory.Products.Add(p);
 		}
-		ActionRetrieveProducsFinished?.Invoke(new BillingResult(0, "OK", null));
+		StandInCallbacks.Later(() => ActionRetrieveProducsFinished?.Invoke(new BillingResult(0, "OK", null)));
 	}
 
 	public void Purchase (string sku) {
@@ -68,12 +68,13 @@ public class AndroidInAppPurchaseManager {
 		else if (Inventory.IsProductPurchased(sku)) r = new BillingResult(7, "Item already owned", sku);
 		else if (!paid.Contains(sku)) r = new BillingResult(1, "User canceled (unpaid stand-in)", sku);
 		else { Inventory.Purchased.Add(sku); r = new BillingResult(0, "OK", sku); }
-		ActionProductPurchased?.Invoke(r);
+		StandInCallbacks.Later(() => ActionProductPurchased?.Invoke(r));
 	}
 
 	public void Consume (string sku) {
 		bool owned = Inventory.Purchased.Remove(sku);
-		ActionProductConsumed?.Invoke(owned ? new BillingResult(0, "OK", sku) : new BillingResult(8, "Item not owned", sku));
+		BillingResult r = owned ? new BillingResult(0, "OK", sku) : new BillingResult(8, "Item not owned", sku);
+		StandInCallbacks.Later(() => ActionProductConsumed?.Invoke(r));
 	}
 
 	// FOR TESTS ONLY: this account pays for sku from now on; alreadyOwned puts it in the inventory too (bought on an earlier run).
@@ -124,7 +125,7 @@ public class AndroidAdMobController {
 		if (!InterstitialLoaded) return;
 		InterstitialLoaded = false;
 		InterstitialsShown++;
-		AdMobStandInRunner.Later(() => OnInterstitialClosed?.Invoke());
+		StandInCallbacks.Later(() => OnInterstitialClosed?.Invoke());
 	}
 
 	public GoogleMobileAdBanner CreateAdBanner (TextAnchor anchor, GADBannerSize size) {
@@ -133,20 +134,20 @@ public class AndroidAdMobController {
 		return b;
 	}
 
-	public static void ResetStandIn () { instance = null; AdMobStandInRunner.ResetStandIn(); }
+	public static void ResetStandIn () { instance = null; }
 }
 
-// Delivers the ad callbacks on the next frame.
-public class AdMobStandInRunner : MonoBehaviour {
-	static AdMobStandInRunner runner;
+// Delivers the plug-ins' callbacks on the next frame.
+public class StandInCallbacks : MonoBehaviour {
+	static StandInCallbacks runner;
 	static readonly List<Action> pending = new List<Action>();
 
 	public static void Later (Action a) {
 		pending.Add(a);
 		if (runner == null) {
-			GameObject go = new GameObject("AdMobStandInRunner");
+			GameObject go = new GameObject("StandInCallbacks");
 			DontDestroyOnLoad(go);
-			runner = go.AddComponent<AdMobStandInRunner>();
+			runner = go.AddComponent<StandInCallbacks>();
 		}
 	}
 

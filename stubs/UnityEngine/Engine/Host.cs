@@ -119,10 +119,11 @@ namespace UnityEngine
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 
+		// The first scene, as the player starts it: no OnLevelWasLoaded.
 		public static void LoadScene(string name)
 		{
 			Application.LoadLevel(name);
-			ApplyLoad();
+			ApplyLoad(false);
 		}
 
 		// Turns a built object into an asset outside the scenes, as a prefab the inspector hands in.
@@ -388,7 +389,7 @@ namespace UnityEngine
 			}
 			ClickedButton = null;
 			Input.EndFrame();
-			ApplyLoad();
+			ApplyLoad(true);
 		}
 
 		public static void Pause(bool paused)
@@ -405,7 +406,7 @@ namespace UnityEngine
 			pendingOperation = operation;
 		}
 
-		static void ApplyLoad()
+		static void ApplyLoad(bool notify)
 		{
 			if (pendingLevel == null) {
 				return;
@@ -432,7 +433,7 @@ namespace UnityEngine
 			if (operation != null) {
 				operation.isDone = true;
 			}
-			if (!additive) {
+			if (notify && !additive) {
 				int index = scenes.Keys.ToList().IndexOf(name);
 				foreach (MonoBehaviour b in Live()) {
 					Call(b, "OnLevelWasLoaded", index);

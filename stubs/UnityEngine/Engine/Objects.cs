@@ -32,12 +32,9 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			if (original is GameObject go) {
-				return EngineHost.Clone(go);
-			}
-			Component c = (Component)original;
-			GameObject clone = EngineHost.Clone(c.gameObject);
-			return clone.components[c.gameObject.components.IndexOf(c)];
+			GameObject clone = EngineHost.Clone((GameObject)original);
+			clone.name = original.name + "(Clone)";
+			return clone;
 		}
 
 		public static void Destroy(Object obj)

@@ -908,8 +908,7 @@ public class GUIRoot : MonoBehaviour {
         public void ContinueLevel()
         {
             GameManager.Instance.OnEvent(GameManager.Events.UnPause);
-            this.ResetGuiState(false);
-            _state = "Level_Run";
+            this.SetGUIState("Level_Run");
         }
 
 	public void ContinueNextLevel(int openLv){
@@ -1054,6 +1053,7 @@ public class GUIRoot : MonoBehaviour {
 	}
 
 	public void OpenPreview(int id){
+		GameManager.LevelPreviewed = id;
 		GUIRoot.Instance.SetGUIState ("Level_Preview");
 		this.DisplayPreview (id);
 	}
