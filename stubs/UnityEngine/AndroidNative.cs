@@ -92,12 +92,9 @@ public class AndroidInAppPurchaseManager {
 public enum GADBannerSize { BANNER, SMART_BANNER }
 
 public class GoogleMobileAdBanner {
-	public TextAnchor anchor;
-	public GADBannerSize size;
 	public bool ShowOnLoad = true;
-	public bool IsVisible { get; private set; }
+	public bool IsVisible { get; private set; } = true;
 
-	public GoogleMobileAdBanner (TextAnchor anchor, GADBannerSize size) { this.anchor = anchor; this.size = size; IsVisible = true; }
 	public void Show () { IsVisible = true; }
 	public void Hide () { IsVisible = false; }
 }
@@ -107,13 +104,12 @@ public class AndroidAdMobController {
 	public static AndroidAdMobController Instance { get { return instance ?? (instance = new AndroidAdMobController()); } }
 
 	public event Action OnInterstitialLoaded, OnInterstitialClosed;
-	public string BannerId, InterstitialId;
-	public bool IsInited, InterstitialLoaded;
+	public bool InterstitialLoaded;
 	public int InterstitialsShown;
 	public List<GoogleMobileAdBanner> Banners = new List<GoogleMobileAdBanner>();
 
-	public void Init (string bannerId, string interstitialId) { BannerId = bannerId; InterstitialId = interstitialId; IsInited = true; }
-	public void SetInterstisialsUnitID (string id) { InterstitialId = id; }
+	public void Init (string bannerId, string interstitialId) { }
+	public void SetInterstisialsUnitID (string id) { }
 
 	public void LoadInterstitialAd () {
 		InterstitialLoaded = true;
@@ -129,7 +125,7 @@ public class AndroidAdMobController {
 	}
 
 	public GoogleMobileAdBanner CreateAdBanner (TextAnchor anchor, GADBannerSize size) {
-		GoogleMobileAdBanner b = new GoogleMobileAdBanner(anchor, size);
+		GoogleMobileAdBanner b = new GoogleMobileAdBanner();
 		Banners.Add(b);
 		return b;
 	}

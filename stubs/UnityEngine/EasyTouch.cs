@@ -6,15 +6,10 @@ public class MovingJoystick {
 }
 
 public class EasyJoystick : MonoBehaviour {
-	public enum JoystickAnchor { None, UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum JoystickAnchor { LowerLeft, LowerRight }
 	public bool visible = true;
 	public GameObject receiverGameObject;
-	public JoystickAnchor joyAnchor = JoystickAnchor.LowerLeft;
-
-	public JoystickAnchor JoyAnchor {
-		get { return joyAnchor; }
-		set { joyAnchor = value; }
-	}
+	public JoystickAnchor JoyAnchor;
 
 	// Host side: the player drags the stick (axis -1..1); a hidden stick can't be touched. True if sent.
 	public bool Move (Vector2 axis) {

@@ -36,8 +36,7 @@ public class UISprite : MonoBehaviour {
 
 public class UIButtonColor : MonoBehaviour {
 	public enum State { Normal, Hover, Pressed, Disabled }
-	public State state = State.Normal;
-	public void SetState (State s, bool immediate) { state = s; }
+	public void SetState (State s, bool immediate) { }
 }
 
 public class UIButton : UIButtonColor {
@@ -54,19 +53,10 @@ public class UITextList : MonoBehaviour {
 	public void Add (string text) { lines.Add(text); }
 }
 
-// Tweens only keep their progress; nothing is animated.
+// Tweens animate nothing: playing one enables it.
 public class UITweener : MonoBehaviour {
-	public float duration = 1f;
-	public float factor;
-	public bool playing;
-
-	public void ResetToBeginning () { factor = 0f; }
-	public void PlayForward () { enabled = true; playing = true; }
-
-	void Update () {
-		factor = Mathf.Min(1f, factor + Time.deltaTime / Mathf.Max(duration, 0.0001f));
-		playing = factor < 1f;
-	}
+	public void ResetToBeginning () { }
+	public void PlayForward () { enabled = true; }
 }
 
 public class TweenPosition : UITweener { }

@@ -12,18 +12,16 @@ namespace UnityEngine.Advertisements {
 
 	public static class Advertisement {
 		public static bool allowPrecache;
-		public static string GameId;
+		static string gameId;
 		// What the next shown video reports; a test may set Skipped or Failed.
 		public static ShowResult NextResult = ShowResult.Finished;
 		// Zones shown so far ("" for the default zone).
 		public static List<string> Shows = new List<string>();
 
 		public static bool isSupported { get { return Application.platform == RuntimePlatform.Android; } }
-		public static bool isInitialized { get { return GameId != null; } }
-
-		public static void Initialize (string gameId) { if (isSupported) GameId = gameId; }
-		public static bool isReady () { return isInitialized; }
-		public static bool isReady (string zone) { return isInitialized; }
+		public static void Initialize (string id) { if (isSupported) gameId = id; }
+		public static bool isReady () { return gameId != null; }
+		public static bool isReady (string zone) { return gameId != null; }
 
 		public static bool Show () { return Show(null, null); }
 
@@ -34,6 +32,6 @@ namespace UnityEngine.Advertisements {
 			return true;
 		}
 
-		public static void ResetStandIn () { allowPrecache = false; GameId = null; NextResult = ShowResult.Finished; Shows.Clear(); }
+		public static void ResetStandIn () { allowPrecache = false; gameId = null; NextResult = ShowResult.Finished; Shows.Clear(); }
 	}
 }

@@ -53,7 +53,6 @@ public class AdsTests : GameTest
 		int coins = ScoreManager.Instance.Coins;
 		Video("coins");
 		Assert.Equal(("Level_Select", coins + 1), (Gui.state, ScoreManager.Instance.Coins));
-		GameManager.LevelPreviewed = 6;
 		Gui.OpenPreview(6);
 		Video("level");
 		Assert.Equal(("Level_Select", 0), (Gui.state, Data.LevelStars[6]));

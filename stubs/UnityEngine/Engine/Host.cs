@@ -20,7 +20,6 @@ namespace UnityEngine
 		internal object waiting;
 		internal float resumeAt;
 		internal int frame;
-		internal bool done;
 	}
 
 	public static class EngineHost
@@ -304,7 +303,6 @@ namespace UnityEngine
 				more = false;
 			}
 			if (!more) {
-				c.done = true;
 				coroutines.Remove(c);
 				return;
 			}
@@ -327,8 +325,6 @@ namespace UnityEngine
 				return true;
 			case AsyncOperation op:
 				return op.isDone;
-			case Coroutine other:
-				return other.done;
 			default:
 				return c.frame < frame;
 			}

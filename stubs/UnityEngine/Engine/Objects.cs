@@ -255,7 +255,6 @@ namespace UnityEngine
 			MethodInfo m = EngineHost.FindMethod(GetType(), methodName);
 			return StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
-		public void StopAllCoroutines() { EngineHost.coroutines.RemoveAll(c => c.owner == this); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -302,8 +301,6 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 eulers) { _localEuler += eulers; }
 
-		public int childCount { get { return gameObject.children.Count; } }
-		public Transform GetChild(int index) { return gameObject.children[index].transform; }
 		public Transform Find(string name)
 		{
 			GameObject child = gameObject.children.FirstOrDefault(c => c.name == name);

@@ -14,7 +14,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Write("", message); }
-		public static void LogWarning(object message) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		static void Write(string kind, object message)
 		{
@@ -255,9 +254,8 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public float mass = 1f;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public void AddForce(Vector3 force) { velocity += force * (Time.fixedDeltaTime / mass); }
+		public void AddForce(Vector3 force) { velocity += force * Time.fixedDeltaTime; }
 		public void Sleep() { velocity = Vector3.zero; }
 	}
 
@@ -265,7 +263,6 @@ namespace UnityEngine
 	public class Collider : Behaviour
 	{
 		PhysicMaterial _material;
-		public bool isTrigger;
 		public PhysicMaterial material { get { return _material ?? (_material = new PhysicMaterial()); } set { _material = value; } }
 	}
 	public class BoxCollider : Collider { }

@@ -76,7 +76,6 @@ namespace UnityEngine
 		public static float Clamp(float value, float min, float max) { return Math.Max(min, Math.Min(max, value)); }
 		public static float Min(float a, float b) { return Math.Min(a, b); }
 		public static float Max(float a, float b) { return Math.Max(a, b); }
-		public static float Abs(float f) { return Math.Abs(f); }
 	}
 
 	public static class Random
@@ -87,9 +86,9 @@ namespace UnityEngine
 		public static float Range(float min, float max) { return min + (float)_random.NextDouble() * (max - min); }
 	}
 
-	public enum KeyCode { None, Backspace, Return, Escape, Space }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, WindowsWebPlayer, WindowsEditor, IPhonePlayer, Android }
-	public enum SystemLanguage { English, German, French, Spanish, Italian }
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+	public enum KeyCode { None, Escape }
+	public enum TextAnchor { LowerCenter }
+	public enum RuntimePlatform { WindowsWebPlayer, IPhonePlayer, Android }
+	public enum SystemLanguage { English, German }
+	public static class SleepTimeout { public const int NeverSleep = -1; }
 }
