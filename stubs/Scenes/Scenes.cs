@@ -42,6 +42,13 @@ public static class Scenes
 		return Make(name, parent, typeof(T)).GetComponent<T>();
 	}
 
+	static void Buttons(GameObject parent, params string[] names)
+	{
+		foreach (string name in names) {
+			Make(name, parent, typeof(UIButton));
+		}
+	}
+
 	static void BuildLoading()
 	{
 		Make("Loading", null, typeof(LoadMainLevel));
@@ -93,9 +100,7 @@ public static class Scenes
 
 		GameObject restart = Make("Level_Restart", root);
 		Make("Txt_free", Make("Btn_Shop", restart, typeof(UIButton)));
-		Make("Btn_Pause", restart, typeof(UIButton));
-		Make("Btn_Continue", restart, typeof(UIButton));
-		Make("Btn_Restart", restart, typeof(UIButton));
+		Buttons(restart, "Btn_Pause", "Btn_Continue", "Btn_Restart");
 
 		GameObject modeSelect = Make("Level_ModeSelect", root);
 		GameObject difficulty = Make("Checkboxes", modeSelect);
@@ -125,14 +130,11 @@ public static class Scenes
 		Make("Preview", win, typeof(UITexture));
 
 		GameObject popUp = Make("PopUp", root);
-		Make("Btn_Rate", popUp, typeof(UIButton));
-		Make("Btn_NoRate", popUp, typeof(UIButton));
+		Buttons(popUp, "Btn_Rate", "Btn_NoRate");
 
 		GameObject restartMethod = Make("RestartMethod", root);
 		Make("Icon", Make("Btn_From_CheckPoint", restartMethod, typeof(UIButton)), typeof(UISprite));
-		Make("Btn_From_Start", restartMethod, typeof(UIButton));
-		Make("MoreCoins", restartMethod, typeof(UIButton));
-		Make("WatchMovie", restartMethod, typeof(UIButton));
+		Buttons(restartMethod, "Btn_From_Start", "MoreCoins", "WatchMovie");
 
 		GameObject title = Make("Title", root, typeof(TweenPosition));
 		gui.cta_title = title.GetComponent<TweenPosition>();
@@ -143,9 +145,7 @@ public static class Scenes
 		Make("Btn_Abort", interstitial, typeof(UIButton));
 
 		GameObject store = Make("Store", root);
-		Make("Btn_Buy_Coins_1", store, typeof(UIButton));
-		Make("Btn_Buy_Coins_2", store, typeof(UIButton));
-		Make("Btn_Rewarded_Video", store, typeof(UIButton));
+		Buttons(store, "Btn_Buy_Coins_1", "Btn_Buy_Coins_2", "Btn_Rewarded_Video");
 		GameObject unlimited = Make("Btn_Buy_Unlimited", store, typeof(UIButton));
 		Make("Txt_free", unlimited);
 		Make("Txt_Buy_Coins_Head", unlimited, typeof(UILabel));
