@@ -16,5 +16,14 @@ public class StartTests : GameTest
 		Assert.Equal(1, PlayerPrefs.GetInt("PlayCounter"));
 		Assert.True(Shown("Title/Btn_Play"));
 		Assert.Empty(EngineHost.Exceptions);
+		// The back key on the title quits, which writes the saves; the next start counts one more play.
+		for (int start = 2; start <= 3; start++) {
+			Input.PressKey(KeyCode.Escape);
+			EngineHost.Step();
+			EngineHost.Reset(saves);
+			Scenes.Register();
+			StartGame();
+			Assert.Equal(start, PlayerPrefs.GetInt("PlayCounter"));
+		}
 	}
 }

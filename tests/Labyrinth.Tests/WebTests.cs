@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
@@ -48,11 +49,22 @@ public class WebTests : GameTest
 		return l;
 	}
 
+	const string Page = "http://www.gameportal.example/classic-labyrinth/";
+
+	// The web player on the portal's page: the page answers each of the game's ExternalEval calls by sending the named method to the named object with its query string or address.
 	static void Start(string query)
 	{
+		Application.isWebPlayer = true;
+		Application.srcValue = Application.absoluteURL = "http://www.meltano.example/wp-content/games/manual/classic-labyrinth.unity3d";
 		EngineHost.LoadScene("Loading");
-		GameObject.Find("ExternalInfo").SendMessage("SetRequestParameters", query);
-		RunUntil(() => Gui && Gui.state == "Title");
+		int answered = 0;
+		RunUntil(() => {
+			for (; answered < EngineHost.ExternalEvals.Count; answered++) {
+				Match call = Regex.Match(EngineHost.ExternalEvals[answered], @"SendMessage\('(\w+)', '(\w+)', parent\.location\.(\w+)\)");
+				GameObject.Find(call.Groups[1].Value).SendMessage(call.Groups[2].Value, call.Groups[3].Value == "search" ? query : Page + query);
+			}
+			return Gui && Gui.state == "Title";
+		});
 	}
 
 	[Fact]
@@ -61,6 +73,8 @@ public class WebTests : GameTest
 		Start("?stars=3x3x3x3x3x3&referrer=portal");
 		RunUntil(() => Main.Instance.NewGamesTexture, 1);
 		Assert.Equal(new[] { 3, 3, 3, 3, 3, 3, 0 }, Data.LevelStars[..7]);
+		Assert.Equal(Page + "?stars=3x3x3x3x3x3&referrer=portal", ExternalInfo.HRef);
+		EngineHost.ExternalEvals.Clear();
 		Main.Instance.MoreLevels();
 		Main.Instance.MobileGames("Btn_Playstore");
 		Main.Instance.MoreGames();

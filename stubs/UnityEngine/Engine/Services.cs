@@ -72,7 +72,8 @@ namespace UnityEngine
 		}
 		public static void OpenURL(string url) { EngineHost.OpenedURLs.Add(url); }
 		public static void ExternalEval(string script) { EngineHost.ExternalEvals.Add(script); }
-		public static void Quit() { EngineHost.Quits++; }
+		// Unity writes the saves when the app quits.
+		public static void Quit() { EngineHost.Quits++; PlayerPrefs.Save(); }
 	}
 
 	public class AndroidJavaClass
