@@ -20,7 +20,7 @@ static class Program
 		Show("level select, goal: \"" + Label("Txt_Stars_Needed") + "\", stars of levels 1-6: "
 			+ string.Join(" ", GameData.Instance.LevelStars.Take(6)));
 
-		GUIRoot.Instance.NewLevel(0);
+		Tap("Btn_Level_1");
 		RunUntil(() => GUIRoot.Instance.state == "ingame", 5);
 		EngineHost.Run(0.5f);
 		Show("level " + (GameManager.CurrentLevel + 1) + " opened, scene " + Application.loadedLevelName);
@@ -39,6 +39,20 @@ static class Program
 		Show("won: \"" + Label("Txt_Win") + "\", stars " + ScoreManager.Instance.LevelStatus
 			+ ", coins " + ScoreManager.Instance.Coins + ", best time " + GameData.Instance.LevelScores[0] + " s");
 
+		Tap("Btn_Continue");
+		RunUntil(() => GUIRoot.Instance.state == "ingame", 5);
+		Show("continued to level " + (GameManager.CurrentLevel + 1) + ", scene " + Application.loadedLevelName);
+
+		Application.LoadLevel("TiltBoard");
+		EngineHost.Step();
+		Transform board = GameObject.Find("Board").transform;
+		EngineHost.ClickedButton = "Click";
+		foreach (Vector3 mouse in new[] { new Vector3(Screen.width, Screen.height / 2, 0), new Vector3(Screen.width / 4, Screen.height, 0) }) {
+			Input.mousePosition = mouse;
+			EngineHost.Run(0.1f);
+			Console.WriteLine("scene " + Application.loadedLevelName + ", mouse at " + mouse + ": board angles " + board.eulerAngles + ", gravity " + Physics.gravity);
+		}
+
 		PlayerPrefs.Save();
 		Console.WriteLine("saved: " + File.ReadAllText(Path.Combine(saves, "playerprefs.json")));
 		Directory.Delete(saves, true);
@@ -52,6 +66,12 @@ static class Program
 		for (int i = 0; i < seconds * 60 && !done(); i++) {
 			EngineHost.Step();
 		}
+	}
+
+	// A tap on a button that carries the game's button script: NGUI sends OnClick to its object.
+	static void Tap(string name)
+	{
+		GameObject.Find(name).SendMessage("OnClick");
 	}
 
 	static string Label(string name)

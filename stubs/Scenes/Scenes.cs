@@ -16,6 +16,8 @@ public static class Scenes
 		LevelTestMode = GameManager.LevelTestModes.StartFullGame;
 		EngineHost.RegisterScene("Loading", BuildLoading);
 		EngineHost.RegisterScene("Main", BuildMain);
+		// The mouse tilt board, a scene of its own: a board that carries Physic_Direction.
+		EngineHost.RegisterScene("TiltBoard", () => Make("Board", null, typeof(Physic_Direction)));
 		GameObject kugel = EngineHost.MakePrefab(Make("kugel", null, typeof(Rigidbody), typeof(SphereCollider)));
 		GameObject shadow = EngineHost.MakePrefab(Make("shadow", null, typeof(MeshRenderer)));
 		GameObject settings = (GameObject)Resources.Load("SettingsManager", typeof(GameObject));
@@ -47,6 +49,15 @@ public static class Scenes
 		foreach (string name in names) {
 			Make(name, parent, typeof(UIButton));
 		}
+	}
+
+	// A button whose tap the game's button script handles, with its inspector values.
+	static ButtonControl Control(string name, GameObject parent, ButtonControl.Functions function, string reward = "")
+	{
+		ButtonControl control = Make(name, parent, typeof(UIButton), typeof(ButtonControl)).GetComponent<ButtonControl>();
+		control.function = function;
+		control.reward = reward;
+		return control;
 	}
 
 	static void BuildLoading()
@@ -82,9 +93,10 @@ public static class Scenes
 		for (int g = 0; g < gui.levelBtnGroups.Length; g++) {
 			GameObject group = gui.levelBtnGroups[g] = Make("Btns" + (g + 1), select);
 			for (int l = 0; l < GameData.groupSize; l++) {
-				GameObject button = Make("Btn_Level_" + (g * GameData.groupSize + l + 1), group, typeof(UIButton));
+				ButtonControl button = Control("Btn_Level_" + (g * GameData.groupSize + l + 1), group, ButtonControl.Functions.Level);
+				button.level = g * GameData.groupSize + l;
 				button.tag = "Select";
-				GameObject stars = Make("Stars", button);
+				GameObject stars = Make("Stars", button.gameObject);
 				for (int s = 1; s <= 3; s++) {
 					Make("Star" + s, stars, typeof(UISprite));
 				}
@@ -110,14 +122,14 @@ public static class Scenes
 		}
 
 		GameObject run = Make("Level_Run", root);
-		Make("Btn_Pause", run, typeof(UIButton));
+		Control("Btn_Pause", run, ButtonControl.Functions.Pause);
 		Make("LevelComplete", run, typeof(UILabel));
 		Make("LevelTime", run, typeof(UILabel));
 		Make("LevelNum", run, typeof(UILabel));
 
 		GameObject win = Make("Level_Win", root);
 		Make("Txt_Win", win, typeof(UILabel));
-		Make("Btn_Continue", win, typeof(UIButton));
+		Control("Btn_Continue", win, ButtonControl.Functions.Continue);
 		GameObject buyNow = Make("Btn_Buy_Now", win, typeof(UIButton), typeof(TweenPosition));
 		gui.cta_levelwin = buyNow.GetComponent<TweenPosition>();
 		Make("Txt_free", buyNow);
@@ -134,7 +146,8 @@ public static class Scenes
 
 		GameObject restartMethod = Make("RestartMethod", root);
 		Make("Icon", Make("Btn_From_CheckPoint", restartMethod, typeof(UIButton)), typeof(UISprite));
-		Buttons(restartMethod, "Btn_From_Start", "MoreCoins", "WatchMovie");
+		Buttons(restartMethod, "Btn_From_Start", "MoreCoins");
+		Control("WatchMovie", restartMethod, ButtonControl.Functions.Video, "continue");
 
 		GameObject title = Make("Title", root, typeof(TweenPosition));
 		gui.cta_title = title.GetComponent<TweenPosition>();
@@ -145,7 +158,8 @@ public static class Scenes
 		Make("Btn_Abort", interstitial, typeof(UIButton));
 
 		GameObject store = Make("Store", root);
-		Buttons(store, "Btn_Buy_Coins_1", "Btn_Buy_Coins_2", "Btn_Rewarded_Video");
+		Buttons(store, "Btn_Buy_Coins_1", "Btn_Buy_Coins_2");
+		Control("Btn_Rewarded_Video", store, ButtonControl.Functions.Video, "coins");
 		GameObject unlimited = Make("Btn_Buy_Unlimited", store, typeof(UIButton));
 		Make("Txt_free", unlimited);
 		Make("Txt_Buy_Coins_Head", unlimited, typeof(UILabel));
@@ -156,7 +170,7 @@ public static class Scenes
 		GameObject preview = Make("Level_Preview", root, typeof(TweenPosition));
 		gui.cta_levelpreview = preview.GetComponent<TweenPosition>();
 		Make("Preview", preview, typeof(UITexture));
-		Make("Btn_Rewarded_Video", preview, typeof(UIButton));
+		Control("Btn_Rewarded_Video", preview, ButtonControl.Functions.Video, "level");
 		Make("Txt_OpenOtherStages", preview, typeof(UILabel));
 
 		GameObject privacy = Make("Privacy_Window", root);

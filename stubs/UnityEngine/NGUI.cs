@@ -36,7 +36,8 @@ public class UISprite : MonoBehaviour {
 
 public class UIButtonColor : MonoBehaviour {
 	public enum State { Normal, Hover, Pressed, Disabled }
-	public void SetState (State s, bool immediate) { }
+	public State state;
+	public void SetState (State s, bool immediate) { state = s; }
 }
 
 public class UIButton : UIButtonColor {

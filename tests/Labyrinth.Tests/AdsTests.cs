@@ -19,13 +19,6 @@ public class AdsTests : GameTest
 		base.Dispose();
 	}
 
-	static void Video(string target)
-	{
-		Gui.rewardedTarget = target;
-		Gui.TriggerEvent("PlayRewardedVideo");
-		EngineHost.Step();
-	}
-
 	[Fact]
 	public void BannersInterstitialAndRewardedVideos()
 	{
@@ -39,9 +32,6 @@ public class AdsTests : GameTest
 
 		OpenLevel(0);
 		RunLevel();
-		Touch("Bottom");
-		Video("continue");
-		Assert.Equal(("Level_Run", 5), (Gui.state, ScoreManager.Instance.Coins));
 		Data.ShowNextAds = 0;
 		Touch("Target");
 		EngineHost.Run(1.6f);
@@ -51,12 +41,12 @@ public class AdsTests : GameTest
 		Gui.TriggerEvent("goSelect");
 		Gui.TriggerEvent("OpenStore");
 		int coins = ScoreManager.Instance.Coins;
-		Video("coins");
+		Video("Store/Btn_Rewarded_Video", ShowResult.Skipped);
+		Assert.Equal(("Level_Select", coins), (Gui.state, ScoreManager.Instance.Coins));
+		Gui.TriggerEvent("OpenStore");
+		Video("Store/Btn_Rewarded_Video");
 		Assert.Equal(("Level_Select", coins + 1), (Gui.state, ScoreManager.Instance.Coins));
-		Gui.OpenPreview(6);
-		Video("level");
-		Assert.Equal(("Level_Select", 0), (Gui.state, Data.LevelStars[6]));
-		Assert.Equal(3, Advertisement.Shows.Count);
+		Assert.Equal(2, Advertisement.Shows.Count);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 
 public class FailTests : GameTest
@@ -37,10 +38,10 @@ public class FailTests : GameTest
 			Touch("Bottom");
 		}
 		Gui.OpenRestart();
-		Assert.True(!Shown("RestartMethod/Btn_From_CheckPoint") && Shown("RestartMethod/WatchMovie"));
-		Gui.rewardedTarget = "continue";
-		Gui.TriggerEvent("PlayRewardedVideo");
-		EngineHost.Step();
+		Assert.False(Shown("RestartMethod/Btn_From_CheckPoint"));
+		Video("RestartMethod/WatchMovie", ShowResult.Skipped);
+		Assert.Equal("ingameFail", Gui.state);
+		Video("RestartMethod/WatchMovie");
 		Assert.Equal("Level_Run", Gui.state);
 		Assert.Equal(new Vector3(4, 0.5f, 4), Ball.position);
 		Assert.Equal(0, ScoreManager.Instance.Coins);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -42,7 +43,7 @@ public abstract class GameTest : IDisposable
 		RunUntil(() => Gui && Gui.state == "Title");
 	}
 
-	// A level button: the level scene loads and shows its start screen.
+	// What an open level's button calls: the level scene loads and shows its start screen.
 	protected static void OpenLevel(int level)
 	{
 		Gui.NewLevel(level);
@@ -67,12 +68,37 @@ public abstract class GameTest : IDisposable
 		return GameObject.Find(name).GetComponent<UILabel>().text;
 	}
 
-	protected static bool Shown(string path)
+	protected static GameObject Find(string path)
 	{
 		Transform t = Gui.transform;
 		foreach (string part in path.Split('/')) {
 			t = t.Find(part);
 		}
-		return t.gameObject.activeInHierarchy;
+		return t.gameObject;
+	}
+
+	protected static bool Shown(string path)
+	{
+		return Find(path).activeInHierarchy;
+	}
+
+	// A tap on a shown button that carries the game's button script: NGUI sends OnClick to its object.
+	protected static void Tap(string path)
+	{
+		Assert.True(Shown(path), path + " is not shown");
+		Find(path).SendMessage("OnClick");
+	}
+
+	// A tap on a video button; the video ends as given.
+	protected static void Video(string path, ShowResult result = ShowResult.Finished)
+	{
+		Advertisement.NextResult = result;
+		Tap(path);
+		EngineHost.Step();
+	}
+
+	protected static UIButtonColor.State ButtonState(string path)
+	{
+		return Find(path).GetComponent<UIButton>().state;
 	}
 }

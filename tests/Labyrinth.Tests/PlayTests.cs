@@ -8,7 +8,9 @@ public class PlayTests : GameTest
 	{
 		StartGame();
 		Gui.TriggerEvent("goSelect");
-		OpenLevel(0);
+		Tap("Level_Select/Btns1/Btn_Level_1");
+		RunUntil(() => Gui.state == "ingame" && Application.loadedLevelName == "level1");
+		EngineHost.Run(0.1f);
 		Assert.True(Shown("Level_Start/Btn_Start"));
 		RunLevel();
 		Transform ring = GameObject.Find("Ring").transform.parent;
@@ -28,7 +30,7 @@ public class PlayTests : GameTest
 		Assert.Equal(3, ScoreManager.Instance.CurrentScore);
 	}
 
-	// With the joystick a tap does not pause; after pause and continue the HUD and the joystick are back.
+	// With the joystick a tap on the screen does not pause, the pause button does; after continue the HUD and the joystick are back.
 	[Fact]
 	public void JoystickSteersAndComesBackAfterContinue()
 	{
@@ -42,9 +44,9 @@ public class PlayTests : GameTest
 		Input.PressMouseButton(0);
 		EngineHost.Run(0.5f);
 		Assert.True(Ball.velocity.z > 0 && Ball.velocity.x == 0);
-		Input.PressKey(KeyCode.Escape);
+		Tap("Level_Run/Btn_Pause");
 		EngineHost.Step();
-		Assert.Equal("ingamepause", Gui.state);
+		Assert.Equal(("ingamepause", 0f), (Gui.state, Time.timeScale));
 		Gui.ContinueLevel();
 		EngineHost.Step();
 		Assert.True(Shown("Level_Run/LevelTime"));

@@ -25,6 +25,8 @@ public class StoreTests : GameTest
 		Gui.TriggerEvent("CloseStore");
 		Assert.Equal("Level_Select", Gui.state);
 		Assert.False(Shown("Store"));
+		Gui.GroupChange(1);
+		Assert.Equal(UIButtonColor.State.Normal, ButtonState("Level_Select/Btns2/Btn_Level_7"));
 	}
 
 	// A reinstall: fresh saves, the account owns unlimited.

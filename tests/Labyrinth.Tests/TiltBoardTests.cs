@@ -6,7 +6,8 @@ public class TiltBoardTests : GameTest
 	[Fact]
 	public void ClickStartsMouseTiltOfBoardAndGravity()
 	{
-		Transform board = new GameObject("Board").AddComponent<Physic_Direction>().transform;
+		EngineHost.LoadScene("TiltBoard");
+		Transform board = GameObject.Find("Board").transform;
 		Input.mousePosition = new Vector3(Screen.width, Screen.height / 2, 0);
 		EngineHost.Run(0.1f);
 		Assert.Equal(Vector3.zero, board.eulerAngles);

@@ -25,7 +25,7 @@ public class WinTests : GameTest
 		Assert.Equal(6, PlayerPrefs.GetInt("Coins"));
 		Assert.StartsWith("0x0x0x0x0x9x", PlayerPrefs.GetString("Scores"));
 		Assert.StartsWith("3x3x3x3x0x3x0x0x0x0x0x0x-1", PlayerPrefs.GetString("Stars"));
-		Gui.ContinueNextLevel(6);
+		Tap("Level_Win/Btn_Continue");
 		RunUntil(() => Application.loadedLevelName == "level7");
 		Assert.Empty(EngineHost.Exceptions);
 	}
