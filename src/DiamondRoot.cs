@@ -113,9 +113,7 @@ public class DiamondRoot : MonoBehaviour {
 					SoundManager.Instance.EventCall("unlock", 0.8f);
 					_tweenScale.enabled = true;
 					_coll.enabled = false;
-				} else {
-					SoundManager.Instance.EventCall("harp", 0.8f);
-				} 
+				}
 			}
 			gem.OnHit(true);
 		} else if (gem == _firstHit) {

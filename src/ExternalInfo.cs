@@ -70,9 +70,9 @@ public class ExternalInfo : MonoBehaviour {
 		for (int i = 0; i < pairs.Length; i++) {
 			string[] parameter = pairs[i].Split(parameterPair, StringSplitOptions.None);
 			if (parameter.Length >= 2) {
-				parameters.Add(WWW.UnEscapeURL(parameter[0]), WWW.UnEscapeURL(parameter[1]));
+				parameters[WWW.UnEscapeURL(parameter[0])] = WWW.UnEscapeURL(parameter[1]);
 			} else if (parameter.Length == 1) {
-				parameters.Add(WWW.UnEscapeURL(parameter[0]), string.Empty);
+				parameters[WWW.UnEscapeURL(parameter[0])] = string.Empty;
 			}
 		}
 	}

@@ -30,6 +30,7 @@ public class GameData : MonoBehaviour
 	public string[] debugList;
 
 	int _plays;
+	bool _living;
 	int _unlimited;
 	int _highestOpenLevel;
 	
@@ -125,9 +126,12 @@ public class GameData : MonoBehaviour
 		ReadRate ();
 		ReadPlayCounter ();
 
-		StartCoroutine(StartLiving5());
-		StartCoroutine(StartLiving30());
-		StartCoroutine(StartLiving60());
+		if(!_living){
+			_living = true;
+			StartCoroutine(StartLiving5());
+			StartCoroutine(StartLiving30());
+			StartCoroutine(StartLiving60());
+		}
 
 		if(SKUHelper.HasAds() == true){
 			GameBillingManager.init ();

@@ -324,6 +324,9 @@ public class GameManager : MonoBehaviour {
 				     	_currentState = s;
 				        break;
 				case States.Result:
+				case States.ModeSelect:
+				case States.Privacy:
+				case States.Legal:
 						_currentState = s;
 						break;
 				}

@@ -319,7 +319,6 @@ public class Main : MonoBehaviour
 	}
 		
 	void OnApplicationPause (bool paused) {
-		timePausedStore = TimeManager.TimeIsPaused;
 		if(paused){
 			Debug.Log("AppPause");
 			
