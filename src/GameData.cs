@@ -506,7 +506,7 @@ public class GameData : MonoBehaviour
 					l_dump += "x";
 		}
 
-		Debug.Log ("WriteStars " + l_dump.ToString ());
+		Debug.Log ("WriteStars " + l_dump);
 		
 		PlayerPrefs.SetString (starKey + Main.PrefSuffix, l_dump);	
 		PlayerPrefs.Save ();

@@ -73,7 +73,7 @@ public class SettingsManager : MonoBehaviour {
 				{
 					
 					UnityEngine.Object prefab = Resources.Load("SettingsManager", typeof(GameObject));
-					SettingsManager tmp = Instantiate(prefab) as SettingsManager;
+					Instantiate(prefab);
 					
 					_instance = FindObjectOfType(typeof(SettingsManager)) as SettingsManager;
 				}

@@ -89,7 +89,7 @@ public class Main : MonoBehaviour
 		
 		DontDestroyOnLoad(this);
 		
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	
 		guiRoot = GUIRoot.Instance;
 			

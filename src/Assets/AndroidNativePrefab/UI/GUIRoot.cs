@@ -132,8 +132,8 @@ public class GUIRoot : MonoBehaviour {
 			guiStates ["Privacy"] = GameObject.Find ("Privacy_Window");
 			guiStates ["Legal"] = GameObject.Find ("Legal_Window");
 
-			_ingameTime = GameObject.Find ("LevelTime").GetComponent<UILabel> () as UILabel;
-			_levelNum = GameObject.Find ("LevelNum").GetComponent<UILabel> () as UILabel;
+			_ingameTime = GameObject.Find ("LevelTime").GetComponent<UILabel> ();
+			_levelNum = GameObject.Find ("LevelNum").GetComponent<UILabel> ();
 
 			_joy1.visible = false;
 			_joyToggleY = joyState.transform.localPosition.y;
@@ -147,7 +147,7 @@ public class GUIRoot : MonoBehaviour {
 			}
 
 			guiStates ["Coins"] = GameObject.Find ("Coins");
-			_coins = GameObject.Find ("Coins").GetComponent<UILabel> () as UILabel;
+			_coins = GameObject.Find ("Coins").GetComponent<UILabel> ();
 
 			guiStates ["Coins"].transform.MoveLocalx (-150f);
 			guiStates ["Level_Run"].transform.MoveLocalx (110f);
@@ -450,8 +450,8 @@ public class GUIRoot : MonoBehaviour {
 						}
 					}
                     child.gameObject.SetActive(true);
-                    if (GameData.Instance.Unlimited > 0 && child.gameObject.gameObject.GetComponent<UIButton>()) {
-                        (child.gameObject.gameObject.GetComponent<UIButton>() as UIButton).isEnabled = true;
+                    if (GameData.Instance.Unlimited > 0 && child.gameObject.GetComponent<UIButton>()) {
+                        child.gameObject.GetComponent<UIButton>().isEnabled = true;
                     }
 				if (child.gameObject.name.IndexOf ("Btns") != -1) {
 					foreach (Transform child2 in child.transform) {
@@ -459,14 +459,14 @@ public class GUIRoot : MonoBehaviour {
 							tmpCnt++;
 							foreach (Transform child3 in child2) {
 								int levelStar = GameData.Instance.LevelStars [tmpCnt];
-								UISprite[] btn = ((UISprite[])child3.gameObject.GetComponentsInChildren<UISprite> ());
+								UISprite[] btn = child3.gameObject.GetComponentsInChildren<UISprite> ();
 								int cntStar = 1;
 								foreach(UISprite star in btn){
 									star.gameObject.SetActive (true);
 									if (levelStar > 0 && cntStar <= levelStar) {
-										((UISprite)star.gameObject.GetComponent<UISprite>()).enabled = true;
+										star.gameObject.GetComponent<UISprite>().enabled = true;
 									}else{
-										((UISprite)star.gameObject.GetComponent<UISprite>()).enabled = false;
+										star.gameObject.GetComponent<UISprite>().enabled = false;
 									}
 									cntStar++;
 								}
@@ -476,7 +476,7 @@ public class GUIRoot : MonoBehaviour {
 				}
 				if (child.gameObject.name == "Txt_Stars_Needed") {
 					_starT = child;
-                    _starsLabel = (UILabel)_starT.gameObject.GetComponent<UILabel>();
+                    _starsLabel = _starT.gameObject.GetComponent<UILabel>();
 
 				}
 					
@@ -572,14 +572,14 @@ public class GUIRoot : MonoBehaviour {
 					int levelStar = ScoreManager.Instance.LevelStatus;
 					if( child.gameObject.name == "Starholder"){
 						
-						UISprite[] btn = ((UISprite[])child.gameObject.GetComponentsInChildren<UISprite>());
+						UISprite[] btn = child.gameObject.GetComponentsInChildren<UISprite>();
 						int cntStar = 1;
 						foreach(UISprite star in btn){
 							star.gameObject.SetActive (true);
 							if (levelStar > 0 && cntStar <= levelStar) {
-								((UISprite)star.gameObject.GetComponent<UISprite>()).enabled = true;
+								star.gameObject.GetComponent<UISprite>().enabled = true;
 							}else{
-								((UISprite)star.gameObject.GetComponent<UISprite>()).enabled = false;
+								star.gameObject.GetComponent<UISprite>().enabled = false;
 							}
 							cntStar++;
 						}
@@ -601,7 +601,7 @@ public class GUIRoot : MonoBehaviour {
 			string wintimer = string.Format("{0:00}:{1:00}",winthour,wintmins);
 			string displayWinmessage = Localization.Get("wintext");
 			displayWinmessage = displayWinmessage.Replace("#minutes",wintimer);
-			(guiStates["Level_Win"].transform.gameObject.GetComponentInChildren<UILabel>() as UILabel).text = displayWinmessage;
+			guiStates["Level_Win"].transform.gameObject.GetComponentInChildren<UILabel>().text = displayWinmessage;
             Screen.showCursor = true;
             break;
 
@@ -780,7 +780,7 @@ public class GUIRoot : MonoBehaviour {
 		foreach(Transform child in guiStates["Level_Select"].transform){
 			if (child.gameObject.name == "Txt_Stars_Needed") {
 				_starT = child;
-                _starsLabel = (UILabel)_starT.gameObject.GetComponent<UILabel> ();
+                _starsLabel = _starT.gameObject.GetComponent<UILabel> ();
 			}
 		}
 		int starsNeeded = SettingsManager.Instance.groupStarsNeeded -  GameData.Instance.starsInGroups[this._currentBtnGroup];
@@ -881,19 +881,19 @@ public class GUIRoot : MonoBehaviour {
 		}
 
 		if (ScoreManager.Instance.Coins <= 0 && !lastGoodPosEmpty) {
-			UIButton[] btns = ((UIButton[])guiStates ["RestartMethod"].GetComponentsInChildren<UIButton> ());
+			UIButton[] btns = guiStates ["RestartMethod"].GetComponentsInChildren<UIButton> ();
 			foreach (UIButton btn in btns) {
 				if (btn.name.IndexOf ("CheckPoint") > -1) {
 					btn.gameObject.SetActive (false);
 				}
 			}
 		} else if (ScoreManager.Instance.Coins > 0) {
-			UIButton[] btns = ((UIButton[])guiStates ["RestartMethod"].GetComponentsInChildren<UIButton> ());
+			UIButton[] btns = guiStates ["RestartMethod"].GetComponentsInChildren<UIButton> ();
 			foreach (UIButton btn in btns) {
 				if (btn.name.IndexOf ("CheckPoint") > -1) {
 						btn.SetState (UIButtonColor.State.Normal, true);
 						btn.isEnabled = true;
-                        UISprite[] sprites = ((UISprite[])btn.GetComponentsInChildren<UISprite>());
+                        UISprite[] sprites = btn.GetComponentsInChildren<UISprite>();
                         foreach (var sprite in sprites)
                         {
                             sprite.color = Color.white;
@@ -1060,7 +1060,7 @@ public class GUIRoot : MonoBehaviour {
 
 	private void DisplayPreview(int id){
 		guiStates ["Level_Preview"].SetAllActive( true);
-		UITexture _guiPreview = (UITexture)guiStates["Level_Preview"].GetComponentInChildren<UITexture>();
+		UITexture _guiPreview = guiStates["Level_Preview"].GetComponentInChildren<UITexture>();
 		string name = SettingsManager.Instance.LevelData [id].levelName;
 		Texture img = Resources.Load ("previews/" + name) as Texture;
 		Rect _tmpRect = _guiPreview.uvRect;
@@ -1085,7 +1085,7 @@ public class GUIRoot : MonoBehaviour {
 		}
 	}
 	private void DisplayRandomPreview(){
-		UITexture _guiPreview = (UITexture)guiStates["Level_Win"].GetComponentInChildren<UITexture>();
+		UITexture _guiPreview = guiStates["Level_Win"].GetComponentInChildren<UITexture>();
 
 		int rndInt = UnityEngine.Random.Range(SettingsManager.Instance.freeLevel + 1,SettingsManager.Instance.LevelData.Length);
 		string name = SettingsManager.Instance.LevelData[rndInt].levelName;
@@ -1096,7 +1096,7 @@ public class GUIRoot : MonoBehaviour {
 		_guiPreview.uvRect = _tmpRect;
 		_guiPreview.mainTexture = img;
 		string preview_txt = Localization.Get("preview");
-		UILabel tmpObj = (UILabel)guiStates["Level_Win"].transform.FindChild("Txt_Preview").gameObject.GetComponent<UILabel>();
+		UILabel tmpObj = guiStates["Level_Win"].transform.FindChild("Txt_Preview").gameObject.GetComponent<UILabel>();
 		tmpObj.text = "Level "+ (rndInt + 1).ToString () + " "+ preview_txt;
 	}
 	public void DoClosePreview(){
