@@ -156,12 +156,12 @@ public class GameData : MonoBehaviour
 		if (!PlayerPrefs.HasKey (_playedLevelKey + Main.PrefSuffix)) {
 			WritePlayedLevel (true);	
 		} else {
-			string l_stars = PlayerPrefs.GetString (_playedLevelKey + Main.PrefSuffix);
+			string l_played = PlayerPrefs.GetString (_playedLevelKey + Main.PrefSuffix);
 			char[] delimiter = new char[]{'x'};
-			string[] words = l_stars.Split (delimiter);
+			string[] words = l_played.Split (delimiter);
 			
-			int len5 = words.Length;
-			for (int i=0; i<len5; i++) {
+			int len = words.Length;
+			for (int i=0; i<len; i++) {
 				string word = words [i];
 				_playedLevel [i] = System.Convert.ToInt32 (word);
 			}
@@ -172,14 +172,14 @@ public class GameData : MonoBehaviour
 	{
 		string l_dump = string.Empty;
 		
-		int len6 = _playedLevel.Length;
-		for (int i=0; i<len6; i++) {
+		int len = _playedLevel.Length;
+		for (int i=0; i<len; i++) {
 			if(init)
 			{
 				_playedLevel [i] = 0;
 			}
 			l_dump += _playedLevel [i].ToString ();
-			if (i < len6 - 1) {
+			if (i < len - 1) {
 				l_dump += "x";
 			}
 		}
@@ -382,14 +382,14 @@ public class GameData : MonoBehaviour
 			char[] delimiter = new char[]{'x'};
 			_levelStars = new int[SettingsManager.Instance.LevelCount];
 			string[] words = l_stars.Split (delimiter);
-			int len4 = words.Length;
-			for (int i=0; i<len4; i++) {
+			int len = words.Length;
+			for (int i=0; i<len; i++) {
 				string word = words [i];
 				_levelStars [i] = System.Convert.ToInt32 (word);
 			}
 			
 			
-			if (len4 < _levelStars.Length) {
+			if (len < _levelStars.Length) {
 				int[] newStar = new int[SettingsManager.Instance.LevelCount];
 				
 				int groupSize = 6;
@@ -414,8 +414,8 @@ public class GameData : MonoBehaviour
 	
 	void InitStars ()
 	{
-		int len3 = _levelStars.Length;
-		for (int i=0; i<len3; i++) {
+		int len = _levelStars.Length;
+		for (int i=0; i<len; i++) {
 			int star = -1;
 			if (i<groupSize) {
 				star = 0;
@@ -483,8 +483,8 @@ public class GameData : MonoBehaviour
 	{
 		string l_dump = string.Empty;
 		
-		int len7 = _levelStars.Length - Main.Instance.BonusCount; // "none bonus"
-		for (int i=0; i<len7; i++) {
+		int len = _levelStars.Length - Main.Instance.BonusCount; // "none bonus"
+		for (int i=0; i<len; i++) {
 			l_dump += _levelStars [i].ToString ();
 			l_dump += "x";
 		}
@@ -498,11 +498,11 @@ public class GameData : MonoBehaviour
 		UpdateStarsInGroups ();
 		
 		string l_dump = string.Empty;
-		int len8 = _levelStars.Length;
-		for (int i=0; i<len8; i++) {
+		int len = _levelStars.Length;
+		for (int i=0; i<len; i++) {
 			l_dump += _levelStars [i].ToString ();
 			
-				if (i < len8 - 1)
+				if (i < len - 1)
 					l_dump += "x";
 		}
 
@@ -580,8 +580,8 @@ public class GameData : MonoBehaviour
 			char[] delimiter = new char[]{'x'};
 			string[] words = l_bestScore.Split (delimiter);
 			_levelScores = new int[SettingsManager.Instance.LevelCount];
-			int len2 = words.Length;
-			for (int i=0; i<len2; i++) {
+			int len = words.Length;
+			for (int i=0; i<len; i++) {
 				string word = words [i];
 				_levelScores [i] = System.Convert.ToInt32 (word);
 			}
@@ -599,11 +599,11 @@ public class GameData : MonoBehaviour
 	void WriteScore ()
 	{
 		string l_dump = string.Empty;
-		int len3 = _levelScores.Length;
-		for (int i=0; i<len3; i++) {
+		int len = _levelScores.Length;
+		for (int i=0; i<len; i++) {
 			l_dump += _levelScores [i].ToString ();
 			
-			if (i < len3 - 1)
+			if (i < len - 1)
 				l_dump += "x";
 		}
 		

@@ -24,7 +24,7 @@ public class SettingsManager : MonoBehaviour {
 	public int version;
 	public int releaseVersion;
 	public string Language;
-	private Dictionary<string, List<int>> _starBorder;  // <3Star, 2Star>
+	private Dictionary<string, List<int>> _starBorder;  // <2Star, 3Star>
 	public float _scoreMultiFactor = 1.0f;
 
 	public int LevelCount {

@@ -160,9 +160,9 @@ public class Main : MonoBehaviour
 			PlayerPrefs.SetInt("GameVersion"+PrefSuffix, settingsManager.version);
 			return true;
 		}else{
-			int t_int = PlayerPrefs.GetInt("GameVersion"+PrefSuffix);
+			int t_version = PlayerPrefs.GetInt("GameVersion"+PrefSuffix);
 			
-			if(t_int != settingsManager.version){
+			if(t_version != settingsManager.version){
 				PlayerPrefs.SetInt("GameVersion"+PrefSuffix, settingsManager.version);
 				return true;
 			}	

@@ -12,7 +12,7 @@ public class Physic_Direction : MonoBehaviour {
 	private float _height;
 	private float _width;
 	
-	private Vector3 _base_Gravitiy = Physics.gravity;
+	private Vector3 _base_Gravity = Physics.gravity;
 	
 	public float _xOff;
 	public float _yOff;
@@ -52,7 +52,7 @@ public class Physic_Direction : MonoBehaviour {
 		
 		_myTrans.eulerAngles = tEulers;
 			
-		Physics.gravity = ( _myTrans.up * _base_Gravitiy.y * 2f);
+		Physics.gravity = ( _myTrans.up * _base_Gravity.y * 2f);
 		
 	}
 	

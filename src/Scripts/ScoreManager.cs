@@ -48,10 +48,10 @@ public class ScoreManager : MonoBehaviour
 			return _coins;
 		}
 		set {
-			int t_test = _coins;
+			int t_oldCoins = _coins;
 			_coins = value;
 			
-			if(_coins < t_test){
+			if(_coins < t_oldCoins){
 				_coinsUsed++;
 			}			
 		}
@@ -126,7 +126,7 @@ public class ScoreManager : MonoBehaviour
 	
 	public void Multiply(){
 		
-		int tStar = SettingsManager.Instance.GetStarBorder()[0];
+		int t2Star = SettingsManager.Instance.GetStarBorder()[0];
 		int t3Star = SettingsManager.Instance.GetStarBorder()[1];
 
 		if(TotalScore <= t3Star){
@@ -140,7 +140,7 @@ public class ScoreManager : MonoBehaviour
 				ShowCoin = false;
 			}
 			
-		}else if(TotalScore <= tStar){
+		}else if(TotalScore <= t2Star){
 			_levelStatus = 2;
 		}
 				

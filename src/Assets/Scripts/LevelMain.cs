@@ -164,27 +164,27 @@ public class LevelMain : MonoBehaviour
 		
 		GameObject startKugel = GameObject.Find("kugel");
 		
-		GameObject kugel1 = Instantiate(_kugelPrefab) as GameObject;
-		kugel1.name = "kugel";
+		GameObject kugel = Instantiate(_kugelPrefab) as GameObject;
+		kugel.name = "kugel";
 		GameObject physics = startKugel.transform.parent.gameObject;
-		kugel1.transform.parent = physics.transform;
-		kugel1.transform.position = startKugel.transform.position;
+		kugel.transform.parent = physics.transform;
+		kugel.transform.position = startKugel.transform.position;
 		
-		_kugelTransform = kugel1.transform;
+		_kugelTransform = kugel.transform;
 		
 		// create start ring //
 		_startRingMoving = false;
 		var prefab = Resources.Load("StartRing", typeof(GameObject));
 		GameObject ring = Instantiate(prefab) as GameObject;
 		ring.transform.parent = physics.transform;
-		ring.transform.position = kugel1.transform.position;
+		ring.transform.position = kugel.transform.position;
 		_startRing = ring.GetComponent<Rigidbody>();
 		
 		Physics.IgnoreCollision(GameObject.Find("Bottom").GetComponent<BoxCollider>().collider, ring.GetComponentInChildren<MeshCollider>().collider);
 		
 		Destroy(startKugel);
 		
-		_kugel = kugel1.GetComponentInChildren<Rigidbody>();
+		_kugel = kugel.GetComponentInChildren<Rigidbody>();
 		_kugel.GetComponentInParent<Collider>().material.dynamicFriction = this._rbFriction;
 		_initPos = _kugel.position;
 		_lastPos = _initPos;
@@ -331,13 +331,13 @@ public class LevelMain : MonoBehaviour
 					force.x = Mathf.Clamp (_deviceGravity.y, -_clamp, _clamp) * -_acc;
 					force.z = Mathf.Clamp (_deviceGravity.x, -_clamp, _clamp) * _acc;
 					
-					float velZ = _kugel.velocity.x;
-					float velX = _kugel.velocity.z;
-					if((velZ >= _maxVel && _deviceGravity.y < 0) || (velZ <= -_maxVel && _deviceGravity.y > 0)) {
+					float velX = _kugel.velocity.x;
+					float velZ = _kugel.velocity.z;
+					if((velX >= _maxVel && _deviceGravity.y < 0) || (velX <= -_maxVel && _deviceGravity.y > 0)) {
 						force.x = 0;
 					}
 					
-					if((velX >= _maxVel && _deviceGravity.x > 0) || (velX <= -_maxVel && _deviceGravity.x < 0)) {
+					if((velZ >= _maxVel && _deviceGravity.x > 0) || (velZ <= -_maxVel && _deviceGravity.x < 0)) {
 						force.z = 0;
 					}
 					_storedVel = _kugel.velocity;

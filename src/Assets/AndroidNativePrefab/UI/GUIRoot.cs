@@ -217,10 +217,10 @@ public class GUIRoot : MonoBehaviour {
 		if (_state == "Level_Run" && GameManager.Instance.CurrentState == GameManager.States.Ingame) {
 			int timeSec = Mathf.CeilToInt (Time.time - GameManager.Instance.GameStartTime );
 
-			int mins = timeSec % 60;
-			int hour = timeSec / 60;
+			int secs = timeSec % 60;
+			int mins = timeSec / 60;
 
-			string timer = string.Format("{0:00}:{1:00}",hour,mins);
+			string timer = string.Format("{0:00}:{1:00}",mins,secs);
 			if(storedTime != timer){
 				_ingameTime.text = timer;
 				storedTime = timer;
@@ -459,9 +459,9 @@ public class GUIRoot : MonoBehaviour {
 							tmpCnt++;
 							foreach (Transform child3 in child2) {
 								int levelStar = GameData.Instance.LevelStars [tmpCnt];
-								UISprite[] btn = child3.gameObject.GetComponentsInChildren<UISprite> ();
+								UISprite[] stars = child3.gameObject.GetComponentsInChildren<UISprite> ();
 								int cntStar = 1;
-								foreach(UISprite star in btn){
+								foreach(UISprite star in stars){
 									star.gameObject.SetActive (true);
 									if (levelStar > 0 && cntStar <= levelStar) {
 										star.gameObject.GetComponent<UISprite>().enabled = true;
@@ -572,9 +572,9 @@ public class GUIRoot : MonoBehaviour {
 					int levelStar = ScoreManager.Instance.LevelStatus;
 					if( child.gameObject.name == "Starholder"){
 						
-						UISprite[] btn = child.gameObject.GetComponentsInChildren<UISprite>();
+						UISprite[] stars = child.gameObject.GetComponentsInChildren<UISprite>();
 						int cntStar = 1;
-						foreach(UISprite star in btn){
+						foreach(UISprite star in stars){
 							star.gameObject.SetActive (true);
 							if (levelStar > 0 && cntStar <= levelStar) {
 								star.gameObject.GetComponent<UISprite>().enabled = true;
@@ -595,10 +595,10 @@ public class GUIRoot : MonoBehaviour {
                 DisplayRandomPreview();
 			int times = Mathf.CeilToInt(ScoreManager.Instance.CurrentScore);
 				
-			int wintmins = times % 60;
-			int winthour = times / 60;
+			int winSecs = times % 60;
+			int winMins = times / 60;
 			
-			string wintimer = string.Format("{0:00}:{1:00}",winthour,wintmins);
+			string wintimer = string.Format("{0:00}:{1:00}",winMins,winSecs);
 			string displayWinmessage = Localization.Get("wintext");
 			displayWinmessage = displayWinmessage.Replace("#minutes",wintimer);
 			guiStates["Level_Win"].transform.gameObject.GetComponentInChildren<UILabel>().text = displayWinmessage;
@@ -1069,8 +1069,8 @@ public class GUIRoot : MonoBehaviour {
 		_guiPreview.uvRect = _tmpRect;
 		_guiPreview.mainTexture = img;
 
-		int currentLevel = id / (SettingsManager.Instance.LevelCount / levelBtnGroups.Length);
-		if (currentLevel > GameData.Instance.topOpenGroup) {
+		int previewGroup = id / (SettingsManager.Instance.LevelCount / levelBtnGroups.Length);
+		if (previewGroup > GameData.Instance.topOpenGroup) {
 			foreach(Transform child in guiStates["Level_Preview"].transform){
 				if(child.gameObject.name == "Btn_Rewarded_Video") {
 					child.gameObject.SetActive(false);
