@@ -14,7 +14,6 @@ public class Diamond : MonoBehaviour {
 		render = GetComponentInChildren<Renderer>();
 		render.material.color = Color.cyan;
 		_childtrans = GetComponentInChildren<Transform>();
-		int colorsCount = SettingsManager.Instance.colors.Length;
 		_neutral = SettingsManager.Instance.neutralColor;
 		render.material.color = _neutral;
 		_active = true;

@@ -217,7 +217,7 @@ public class GameData : MonoBehaviour
 	{
 		bool ret = false;
 		if (!PlayerPrefs.HasKey ("ReleaseVersion" + Main.PrefSuffix)) {
-			if (PlayerPrefs.HasKey ("Stars" + Main.PrefSuffix)) {
+			if (PlayerPrefs.HasKey (starKey + Main.PrefSuffix)) {
 				UpdateTo33 ();
 				ret = true;
 			}
@@ -310,9 +310,7 @@ public class GameData : MonoBehaviour
 	}
 	void WriteAnalytics(){
 		PlayerPrefs.SetInt (_analyticsKey + Main.PrefSuffix, _useAnalytics);
-		bool flag = true;
-		if(_useAnalytics == 1)flag = false;
-		Analytics.setPlayerPref_disableAnalyticsByUserOptOut(flag);
+		Analytics.setPlayerPref_disableAnalyticsByUserOptOut(_useAnalytics != 1);
 	}
 	public void EnableUnlimited (bool fromPurchase = false)
 	{
@@ -392,7 +390,6 @@ public class GameData : MonoBehaviour
 			if (len < _levelStars.Length) {
 				int[] newStar = new int[SettingsManager.Instance.LevelCount];
 				
-				int groupSize = 6;
 				for (int i=0; i<SettingsManager.Instance.LevelCount; i++) {
 					
 					if (i < groupSize) {
@@ -641,12 +638,12 @@ public class GameData : MonoBehaviour
 	
 	public void DeleteKeys ()
 	{	
-		PlayerPrefs.DeleteKey ("Scores" + Main.PrefSuffix);
-		PlayerPrefs.DeleteKey ("Stars" + Main.PrefSuffix);
+		PlayerPrefs.DeleteKey (scoreKey + Main.PrefSuffix);
+		PlayerPrefs.DeleteKey (starKey + Main.PrefSuffix);
 		PlayerPrefs.DeleteKey (_playedLevelKey + Main.PrefSuffix);
 		PlayerPrefs.DeleteKey ("Difficulty" + Main.PrefSuffix);
-		PlayerPrefs.DeleteKey ("Coins" + Main.PrefSuffix);
-		PlayerPrefs.DeleteKey ("PlayCounter" + Main.PrefSuffix);
+		PlayerPrefs.DeleteKey (_coinKey + Main.PrefSuffix);
+		PlayerPrefs.DeleteKey (_playsKey + Main.PrefSuffix);
 		PlayerPrefs.DeleteKey (_unlimitedKey + Main.PrefSuffix);
 		PlayerPrefs.DeleteKey ("ShowAds" + Main.PrefSuffix);
 		PlayerPrefs.DeleteKey ("ReleaseVersion" + Main.PrefSuffix);
@@ -659,8 +656,8 @@ public class GameData : MonoBehaviour
 	
 	public void DeleteDataKeys ()
 	{	
-		PlayerPrefs.DeleteKey ("Scores" + Main.PrefSuffix);
-		PlayerPrefs.DeleteKey ("Stars" + Main.PrefSuffix);
+		PlayerPrefs.DeleteKey (scoreKey + Main.PrefSuffix);
+		PlayerPrefs.DeleteKey (starKey + Main.PrefSuffix);
 		PlayerPrefs.DeleteKey (_playedLevelKey + Main.PrefSuffix);
 		PlayerPrefs.DeleteKey (_unlimitedKey + Main.PrefSuffix);
 	}

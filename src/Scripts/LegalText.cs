@@ -3,8 +3,7 @@ using UnityEngine;
 public class LegalText : MonoBehaviour {
 	public UITextList textList;
 	void Start () {
-		string texter = SettingsManager.Instance.LegalText;
-		textList.Add (texter);
+		textList.Add (SettingsManager.Instance.LegalText);
 	}
 
 	public void OnSubmit ()

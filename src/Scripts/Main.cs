@@ -131,8 +131,7 @@ public class Main : MonoBehaviour
 		
 		settingsManager.Init();
 				
-		bool _overRideSave = false;
-		_overRideSave = CompareVersions();
+		bool _overRideSave = CompareVersions();
 		
 		gameData = GameData.Instance;
 		if(_overRideSave){

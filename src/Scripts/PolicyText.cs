@@ -5,9 +5,7 @@ public class PolicyText : MonoBehaviour {
 	public UITextList textList;
 	
 	void Start() {
-		string t_Text = SettingsManager.Instance.PolicyText;
-		
-		textList.Add(t_Text);
+		textList.Add(SettingsManager.Instance.PolicyText);
     }
  
     public void OnSubmit() {

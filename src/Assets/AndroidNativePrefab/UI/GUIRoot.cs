@@ -98,7 +98,6 @@ public class GUIRoot : MonoBehaviour {
 		DontDestroyOnLoad(this);
 
 		Debug.Log (myName+" Awake");
-		Main m = (Main)FindObjectOfType (typeof(Main));
 			if(UnityEngine.Advertisements.Advertisement.isSupported && SKUHelper.HasAds()){
 				Advertisement.allowPrecache = true;
 				Advertisement.Initialize ("YOUR_UNITY_ADS_GAME_ID");
